@@ -186,8 +186,9 @@ public class GameTests
 	{
 		Ride(5);
 		PlayerPrefs.SetInt("PlayerDistance", 3);
-		foreach (float z in new float[] { -15, -5, 5, 15 }) Car(0.5f, z);
-		for (int i = 0; i < 250 && !Data.CheckIfGameFail(); i++) Engine.Frame();
+		// The cars come after the four coins of the middle lane.
+		foreach (float z in new float[] { 60, 70, 80, 90 }) Car(0.5f, z);
+		for (int i = 0; i < 600 && !Data.CheckIfGameFail(); i++) Engine.Frame();
 		Assert.True(Data.CheckIfGameFail());
 		Assert.Equal(0, Levels.Clip("LifeBar").scaleX);
 		Assert.True(GameObject.FindWithTag("SFX2").GetComponent<ParticleSystem>().isPlaying);
@@ -198,28 +199,30 @@ public class GameTests
 		Assert.Equal(Text("score"), Text("distanceTxt"));
 		Assert.Equal(Text("score"), Text("bestRecordTxt"));
 		Assert.Equal(Text("score"), PlayerPrefs.GetInt("PlayerDistance") + "M");
-		Assert.Equal(Data.GetCoinSingleRound().ToString(), Text("coinsTxt"));
-		Assert.Equal(5 + Data.GetCoinSingleRound(), PlayerPrefs.GetInt("PlayerCoin"));
+		Assert.Equal("4", Text("coinsTxt"));
+		Assert.Equal(9, PlayerPrefs.GetInt("PlayerCoin"));
 		Assert.True(Levels.Clip("distanceTxt").shown);
 
 		Click("NextBtn");
 		UntilLevel(0);
-		Assert.Equal("$" + PlayerPrefs.GetInt("PlayerCoin"), Text("coinTxt"));
+		Assert.Equal("$9", Text("coinTxt"));
 	}
 
 	[Fact]
 	public void PauseStopsTheWorldResumeGoesOnHomeReturnsToTheMenu()
 	{
 		Ride();
+		Levels.Mouse("rightArrow", MouseEvent.MOUSE_DOWN);
 		Levels.Frames(10);
 		Click("pauseBtn");
 		Assert.Equal(0, AudioListener.volume);
 		Assert.True(Takes("resumeBtn") && Takes("homeBtn"));
 		Assert.False(Takes("leftArrow") || Takes("rightArrow"));
 		float road = GameObject.Find("Road1").transform.position.z;
-		float speed = Data.GetRoadSpeed();
+		float speed = Data.GetRoadSpeed(), x = Player.position.x;
 		Levels.Frames(50);
 		Assert.Equal(road, GameObject.Find("Road1").transform.position.z);
+		Assert.Equal(x, Player.position.x);
 		Assert.Equal(speed, Data.GetRoadSpeed());
 
 		Click("resumeBtn");
