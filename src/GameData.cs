@@ -75,6 +75,11 @@ public class GameData : MonoBehaviour
 		myCoin_SingleRound += n;
 	}
 
+	public void AddRewardCoin(int n)
+	{
+		myCoinNum += n;
+	}
+
 	public void SetGameFail()
 	{
 		isGameFail = true;

@@ -83,10 +83,11 @@ public class GameUI : MonoBehaviour {
 
 	void Start () {
 
-		// Without the overlay camera, Start returns early, so Update will then fail on null
-		// fields.
+		// Without the overlay camera, Start disables this script and returns early, so Update never
+		// runs on the null fields.
 		if (MovieClipOverlayCameraBehaviour.instance == null) {
 			// MovieClips cannot be run outside of a scene with a MovieClipOverlayCameraBehaviour instance
+			enabled = false;
 			return;
 		}
 
@@ -144,10 +145,11 @@ public class GameUI : MonoBehaviour {
 		hasCacheAd = true;
 	}
 	/// <summary>
-	/// Adds 100 to the saved total straight away. The round's coin count in GameData is not
-	/// changed.
+	/// Adds 100 to the saved total straight away and to GameData's total that the coin text shows.
+	/// The round's coin count in GameData is not changed.
 	/// </summary>
 	public void SetSendRewardCoin(){
+		myGD.AddRewardCoin(100);
 		int newCoin = PlayerPrefs.GetInt("PlayerCoin");
 		newCoin += 100;
 		PlayerPrefs.SetInt("PlayerCoin",newCoin);

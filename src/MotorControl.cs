@@ -66,9 +66,8 @@ public class MotorControl : MonoBehaviour
 		myCurrentHealth -= n;
 		AudioSource.PlayClipAtPoint(crashSound1, transform.position, 0.35f);
 
-		// Health only triggers the flip when it drops below zero; a hit landing exactly on zero
-		// leaves the bike alive at zero health.
-		if (myCurrentHealth < 0f)
+		// A hit that takes health to zero or below triggers the flip.
+		if (myCurrentHealth <= 0f)
 		{
 			myCurrentHealth = 0f;
 			// DoGameOverFly sets isFail, so Update and FixedUpdate stop taking input from here on.

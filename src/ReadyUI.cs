@@ -37,6 +37,7 @@ public class ReadyUI : MonoBehaviour {
         // Update must not run either.
         if (MovieClipOverlayCameraBehaviour.instance == null)
         {
+            enabled = false;
             return;
         }
 

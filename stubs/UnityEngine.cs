@@ -389,7 +389,7 @@ namespace UnityEngine
 
 		/// <summary>
 		/// One frame: Start of new scripts; while time runs, FixedUpdate and the collision check;
-		/// Update; LateUpdate; the Destroys asked for; last, a level asked for.
+		/// Update; LateUpdate (these of enabled scripts only); the Destroys asked for; last, a level asked for.
 		/// </summary>
 		public static void Frame()
 		{
@@ -435,7 +435,7 @@ namespace UnityEngine
 		static void Each(string message)
 		{
 			foreach (MonoBehaviour b in FindAll<MonoBehaviour>())
-				if (started.Contains(b)) Send(b, message);
+				if (started.Contains(b) && b.enabled) Send(b, message);
 		}
 
 		static void Send(Component c, string message, params object[] args)

@@ -78,6 +78,15 @@ public class GameTests
 		Assert.Equal(0, Engine.loadedLevel);
 		UntilLevel(1, 6);
 		Assert.NotNull(GameObject.Find("Player"));
+
+		// Without the overlay camera neither screen is built, and their frames pass idle.
+		Engine.Reset();
+		MovieClipOverlayCameraBehaviour.instance = null;
+		new GameObject("ReadyUI").AddComponent<ReadyUI>();
+		GameObject ui = new GameObject("GameUI");
+		ui.AddComponent<AudioSource>();
+		ui.AddComponent<GameUI>();
+		Levels.Frames(2);
 	}
 
 	[Fact]
@@ -279,6 +288,8 @@ public class GameTests
 		GameObject.Find("GameUI").GetComponent<GameUI>().SetSendRewardCoin();
 		Assert.Equal(207, PlayerPrefs.GetInt("PlayerCoin"));
 		Assert.Equal("$207", Text("coinTxt"));
+		Levels.Frames(31);
+		Assert.Equal("$207", Text("coinTxt"));
 	}
 
 	[Fact]
@@ -302,15 +313,13 @@ public class GameTests
 	}
 
 	[Fact]
-	public void DamageToExactlyZeroLeavesTheBikeAliveBelowZeroEndsAndLaterCoinsDontCount()
+	public void DamageToZeroEndsTheRoundAndLaterCoinsDontCount()
 	{
 		Ride();
 		MotorControl motor = Player.GetComponent<MotorControl>();
+		Data.AddCoin(1);
 		motor.DoTakeDamage(100);
 		Assert.Equal(0, motor.GetHealthRatio());
-		Assert.False(Data.CheckIfGameFail());
-		Data.AddCoin(1);
-		motor.DoTakeDamage(1);
 		Assert.True(Data.CheckIfGameFail());
 		Data.AddCoin(1);
 		Assert.Equal(1, Data.GetCoinSingleRound());
