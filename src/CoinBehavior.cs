@@ -52,11 +52,11 @@ public class CoinBehavior : MonoBehaviour
 		// The alive check keeps one coin from being counted twice while it is parked.
 		if (!isAlive) return;
 
-		string nameOfCollier = colli.transform.root.gameObject.tag;
+		string colliderTag = colli.transform.root.gameObject.tag;
 
 
 
-		if (nameOfCollier == "Player")
+		if (colliderTag == "Player")
 		{
 			coinSFX.transform.position = new Vector3(colli.transform.position.x, colli.transform.position.y + 0.2f, colli.transform.position.z);
 

@@ -70,9 +70,8 @@ public class GameUI : MonoBehaviour {
 
 	void Awake () {
 
-		// This local shadows the myMC field and refers to the root GameObject, not a MotorControl.
-		GameObject myMC = this.transform.root.gameObject;
-		myMC.audio.volume = 0.57f;
+		GameObject rootObj = this.transform.root.gameObject;
+		rootObj.audio.volume = 0.57f;
 
 		string adsKey = "YOUR_APPODEAL_APP_KEY";
 		// Ad type 2 is initialised, cached and later checked and shown under the same number, so
@@ -340,7 +339,7 @@ public class GameUI : MonoBehaviour {
 		fadeImg.alpha = 0; 
 	}
 
-	void OnClickNextBnt(CEvent e){
+	void OnClickNextBtn(CEvent e){
 		AudioSource.PlayClipAtPoint(nextBtnSound,transform.position,0.9f);
 		SetFadeOut();
 		fadeOutEvent = 0;
@@ -427,7 +426,7 @@ public class GameUI : MonoBehaviour {
 				
 				SetShowMC(nextBtn);
 				SetHoverButton(nextBtn);
-				nextBtn.addEventListener(MouseEvent.MOUSE_UP, OnClickNextBnt);
+				nextBtn.addEventListener(MouseEvent.MOUSE_UP, OnClickNextBtn);
 			
 				if(Appodeal.isLoaded(2)){
 					Appodeal.show(2);

@@ -246,10 +246,10 @@ public class MotorControl : MonoBehaviour
 
 		// Each frame covers one eighth of the remaining gap, an easing that approaches the target
 		// without overshooting.
-		float modelYRot = BodyModel.localEulerAngles.z + ((targetAngle - BodyModel.localEulerAngles.z) / 8f);
+		float modelZRot = BodyModel.localEulerAngles.z + ((targetAngle - BodyModel.localEulerAngles.z) / 8f);
 
 
-		BodyModel.localEulerAngles = new Vector3(BodyModel.localEulerAngles.x, BodyModel.localEulerAngles.y, modelYRot);
+		BodyModel.localEulerAngles = new Vector3(BodyModel.localEulerAngles.x, BodyModel.localEulerAngles.y, modelZRot);
 
 		
 	}

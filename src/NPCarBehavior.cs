@@ -46,10 +46,10 @@ public class NPCarBehavior : MonoBehaviour
 	{
 		// The tag is read from the hit object's root, so a hit on any child collider of the bike
 		// counts.
-		string colliName = colli.transform.root.gameObject.tag;
+		string colliderTag = colli.transform.root.gameObject.tag;
 
 
-		if (colliName == "Player")
+		if (colliderTag == "Player")
 		{
 			Vector3 sparkPos = colli.contacts[0].point;
 			SparkSfx.transform.position = sparkPos;

@@ -60,7 +60,7 @@ public class NPCarManager : MonoBehaviour {
 	/// Random comparer for Array.Sort: returns -1, 0 or 1 regardless of the arguments, so the order
 	/// comes out mixed but not evenly distributed.
 	/// </summary>
-	int RandomSort(string Spawn1, string Spawn2)
+	int RandomSort(string spawnA, string spawnB)
 	{
 		return Random.Range(-1, 2);
 	}
