@@ -15,10 +15,7 @@ public class CamFollow : MonoBehaviour
 	void Start ()
 	{
 
-		GameObject tempObj1;
-
-		tempObj1 = GameObject.FindWithTag("GAMEDATA");
-		myGameData = tempObj1.GetComponent<GameData>();
+		myGameData = GameObject.FindWithTag("GAMEDATA").GetComponent<GameData>();
 	}
 
 	void FixedUpdate()

@@ -17,9 +17,7 @@ public class CoinBehavior : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		GameObject tmpObj;
-		tmpObj = GameObject.FindWithTag("GAMEDATA");
-		myGD = tmpObj.GetComponent<GameData>();
+		myGD = GameObject.FindWithTag("GAMEDATA").GetComponent<GameData>();
 
 		coinSFX = GameObject.FindWithTag("CoinSFX");
 	}

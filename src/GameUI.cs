@@ -95,8 +95,7 @@ public class GameUI : MonoBehaviour {
 		myPC = GameObject.FindWithTag("Player");
 		myMC = myPC.GetComponent<MotorControl>();
 
-		GameObject gd = GameObject.FindWithTag("GAMEDATA");
-		myGD = gd.GetComponent<GameData>();
+		myGD = GameObject.FindWithTag("GAMEDATA").GetComponent<GameData>();
 
 		AddMenu();
 
@@ -363,8 +362,7 @@ public class GameUI : MonoBehaviour {
 
 		myDistance += dist;
 		myLastDistance = (int)myDistance;
-		string myDistStr = myLastDistance.ToString() + "M";
-			scoreTxt.text = myDistStr;
+			scoreTxt.text = myLastDistance.ToString() + "M";
 		}
 	}
 

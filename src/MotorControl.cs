@@ -48,10 +48,7 @@ public class MotorControl : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		GameObject tempObj1;
-
-		tempObj1 = GameObject.FindWithTag("GAMEDATA");
-		myGameData = tempObj1.GetComponent<GameData>();
+		myGameData = GameObject.FindWithTag("GAMEDATA").GetComponent<GameData>();
 
 		myCurrentHealth = myFullHealth;
 
@@ -77,8 +74,7 @@ public class MotorControl : MonoBehaviour
 
 	public float GetHealthRatio()
 	{
-		float f1 = myCurrentHealth / myFullHealth;
-		return f1;
+		return myCurrentHealth / myFullHealth;
 	}
 
 	public void DoBodyShake()
@@ -95,7 +91,7 @@ public class MotorControl : MonoBehaviour
 	{
 		// The single shared explosion effect is moved to the bike before it plays; it is reused,
 		// not spawned.
-		explosiveSFX.transform.position = new Vector3(this.transform.position.x, this.transform.position.y, this.transform.position.z);
+		explosiveSFX.transform.position = this.transform.position;
 		explosiveSFX.GetComponent<ParticleSystem>().Play();
 		AudioSource.PlayClipAtPoint(crashBrakeSound, transform.position, 0.9f);
 		isFail = true;

@@ -27,16 +27,13 @@ public class NPCarBehavior : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		GameObject tempObj1;
-
-		tempObj1 = GameObject.Find("GameDataManager");
-		myGameData = tempObj1.GetComponent<GameData>();
+		myGameData = GameObject.Find("GameDataManager").GetComponent<GameData>();
 
 		SparkSfx = GameObject.FindWithTag("SFX1");
 		DriveBySound = GameObject.FindWithTag("DriveSound");
 
 		myPC = GameObject.FindWithTag("Player");
-		myRoot = this.transform.root.gameObject.transform;
+		myRoot = this.transform.root;
 		crashAngleRotateSpeed = Random.Range(1f, 8f);
 
 		crashAroundSpeed = crashAngleRotateSpeed;

@@ -36,19 +36,16 @@ public class NPCarManager : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		GameObject gd = GameObject.FindWithTag("GAMEDATA");
-		myGameData = gd.GetComponent<GameData>();
+		myGameData = GameObject.FindWithTag("GAMEDATA").GetComponent<GameData>();
 
 		FillAndRandomSpawnArray();
 	}
 
 	void FillAndRandomSpawnArray(){
-		spawnArray = null;
 		spawnArray = new string[8];
 
 		for(int i=0;i<spawnArray.Length;i++){
-			int num = i+1;
-			spawnArray[i] = "Spawn " + num;
+			spawnArray[i] = "Spawn " + (i+1);
 		}
 
 		// Shuffles the spawn names so each wave takes its cars from the first NPCHordeNum entries,
@@ -152,15 +149,15 @@ public class NPCarManager : MonoBehaviour {
 				randNPC = Random.Range(0,100);
 				// Chances: NPC1 20%, NPC4 15%, NPC3 20%, NPC5 20%, NPC2 25%.
 				if(randNPC < 20){
-					GameObject NPC = Instantiate(NPC1,GetSpawnLoc(spawnArray[i]),Quaternion.identity) as GameObject;
+					Instantiate(NPC1,GetSpawnLoc(spawnArray[i]),Quaternion.identity);
 				}else if(randNPC < 35){
-					GameObject NPC = Instantiate(NPC4,GetSpawnLoc(spawnArray[i]),Quaternion.identity) as GameObject;
+					Instantiate(NPC4,GetSpawnLoc(spawnArray[i]),Quaternion.identity);
 				}else if(randNPC < 55){
-					GameObject NPC = Instantiate(NPC3,GetSpawnLoc(spawnArray[i]),Quaternion.identity) as GameObject;
+					Instantiate(NPC3,GetSpawnLoc(spawnArray[i]),Quaternion.identity);
 				}else if(randNPC < 75){
-					GameObject NPC = Instantiate(NPC5,GetSpawnLoc(spawnArray[i]),Quaternion.identity) as GameObject;
+					Instantiate(NPC5,GetSpawnLoc(spawnArray[i]),Quaternion.identity);
 				}else{
-					GameObject NPC = Instantiate(NPC2,GetSpawnLoc(spawnArray[i]),Quaternion.identity) as GameObject;
+					Instantiate(NPC2,GetSpawnLoc(spawnArray[i]),Quaternion.identity);
 				}
 
 			}

@@ -17,10 +17,7 @@ public class Road_behavior : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
-		GameObject tempObj1;
-		
-		tempObj1 = GameObject.Find("GameDataManager");
-		myGameData = tempObj1.GetComponent<GameData>();
+		myGameData = GameObject.Find("GameDataManager").GetComponent<GameData>();
 
 	}
 
